@@ -426,6 +426,27 @@ namespace BraveLix
 		private SynchronizationContext m_mainContext;
 		private OnOnlineChangedDelegate m_onlineChangedDelegate;
 
+		public EnterpriseServiceClient(string appDir, OnOnlineChangedDelegate onOnlineChanged, string codeString)
+		{
+			CodeString = codeString;
+			m_onlineChangedDelegate = onOnlineChanged;
+			// Captured on the main thread, where online changes are posted back to.
+			m_mainContext = SynchronizationContext.Current;
+
+			m_oBasicServiceControl = new EntServiceAppLib.BasicServiceControl();
+			m_oBasicServiceControl.Init(new EnterpriseServiceOwner(appDir, codeString));
+			m_oBasicServiceControl.OnlineChanged += OnOnlineChanged;
+		}
+
+		public void Dispose()
+		{
+			if (m_oBasicServiceControl != null)
+			{
+				m_oBasicServiceControl.OnlineChanged -= OnOnlineChanged;
+				m_oBasicServiceControl = null;
+			}
+		}
+
 		// Online status change event handler
 		private void OnOnlineChanged(bool val)
 		{

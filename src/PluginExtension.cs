@@ -262,6 +262,17 @@ namespace BraveLix
         // May be null is there is not an active document.
         public CommandContext CurrentContext { get; private set; }
 
+        private CommandContext GetContextForDrawing(Document doc)
+        {
+            CommandContext context = m_Contexts.Find(doc.Name);
+            if (context == null)
+            {
+                context = new CommandContext(doc.Name, Application);
+                m_Contexts.Add(context);
+            }
+            return context;
+        }
+
         public void AddAssemblyPathToTrusted()
         {
             try
