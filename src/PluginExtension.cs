@@ -227,9 +227,8 @@ namespace BraveLix
 
         private void OnRibbonPaletteSetCreatedImpl()
         {
-            // When RibbonControl is null, the Loaded subscription on the next line is made on that
-            // null value.
-            if (null == Autodesk.AutoCAD.Ribbon.RibbonServices.RibbonPaletteSet.RibbonControl)
+            // A ribbon control that is not loaded yet is hooked once its Loaded event comes.
+            if (!Autodesk.AutoCAD.Ribbon.RibbonServices.RibbonPaletteSet.RibbonControl.IsLoaded)
             {
                 Autodesk.AutoCAD.Ribbon.RibbonServices.RibbonPaletteSet.RibbonControl.Loaded += new System.Windows.RoutedEventHandler (OnRibbonControlLoaded);
             }
@@ -247,7 +246,8 @@ namespace BraveLix
         private void OnRibbonControlLoadedImpl()
         {
             // The ribbon is checked and refreshed only after a background render has finished.
-            // Every load adds one more handler.
+            // A handler left by an earlier load is removed first, so there is only ever one.
+            Autodesk.AutoCAD.Ribbon.RibbonServices.RibbonPaletteSet.RibbonControl.BackgroundRenderFinished -= new EventHandler(OnRibbonBackgroundRenderFinished);
             Autodesk.AutoCAD.Ribbon.RibbonServices.RibbonPaletteSet.RibbonControl.BackgroundRenderFinished += new EventHandler(OnRibbonBackgroundRenderFinished);            
         }
 
@@ -280,9 +280,8 @@ namespace BraveLix
                 String trusted_paths = Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("TRUSTEDPATHS").ToString();
                 String assemblyPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
-                // This is a plain substring test, so a longer trusted path that contains this
-                // directory counts as present.
-                if (trusted_paths.Contains(assemblyPath) == false)
+                // The directory counts as present only as a whole entry of the list.
+                if (trusted_paths.Split(';').Contains(assemblyPath) == false)
                 {
                     System.Text.StringBuilder strBuilder = new System.Text.StringBuilder();
                     strBuilder.Append(trusted_paths);

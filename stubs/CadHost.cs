@@ -309,6 +309,11 @@ namespace Autodesk.Windows
             get { return m_tabs; }
         }
 
+        public bool IsLoaded
+        {
+            get { return true; }
+        }
+
         /// <summary>
         /// The stand-in's control is always loaded, so Loaded never comes; the accessors are empty
         /// so the class loads where WPF is missing.
