@@ -75,11 +75,12 @@ namespace BraveLix
 				{
 					string config_path = System.IO.Path.Combine(m_appDir, "tpsdata\\enterprise\\EnterpriseRPC.xml");
 					XmlSerializer serializer = new XmlSerializer(typeof(_ConfigFile));
-					System.IO.StreamReader reader = new System.IO.StreamReader(config_path);
-					_ConfigFile config = (_ConfigFile)serializer.Deserialize(reader);
-					reader.Close();
+					using (System.IO.StreamReader reader = new System.IO.StreamReader(config_path))
+					{
+						_ConfigFile config = (_ConfigFile)serializer.Deserialize(reader);
 
-					return config.MESDK.RootURL;
+						return config.MESDK.RootURL;
+					}
 				}
 				catch (Exception)
 				{
@@ -248,8 +249,15 @@ namespace BraveLix
 
 				m_document.Database.SaveAs(filepath, DwgVersion.Current);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				// A failed save is reported, and the handler is still released so the service does
+				// not wait for a save that will never complete.
+				Trace.Message(ex);
+				m_pHandler.SetReady();
+				m_pHandler = null;
+				m_document.Database.BeginSave -= new DatabaseIOEventHandler(OnBeginSave);
+				m_document.Database.SaveComplete -= new DatabaseIOEventHandler(OnSaveComplete);
 			}
 		}
 		private void OnSaveComplete(object sender, DatabaseIOEventArgs e)
@@ -257,12 +265,14 @@ namespace BraveLix
 			try
 			{
 				// Only a completed save to the requested path signals the handler; readiness is
-				// then reset so a later save does not signal again.
+				// then reset and the save events unhooked so a later save does not signal again.
 				if (e.FileName == FilePath && m_pHandler != null)
 				{
 					m_pHandler.SetReady();
 					m_pHandler = null;
 					FilePath = String.Empty;
+					m_document.Database.BeginSave -= new DatabaseIOEventHandler(OnBeginSave);
+					m_document.Database.SaveComplete -= new DatabaseIOEventHandler(OnSaveComplete);
 				}
 			}
 			catch (Exception)
@@ -305,6 +315,7 @@ namespace BraveLix
 			m_form.Activated += new EventHandler(OnAuxiliaryFormActivated);
 			// Show the auxiliary form
 			m_form.ShowDialog();
+			m_form.Dispose();
 		}
 
 		public EnterpriseMethodCaller(string methodName, EnterpriseServiceClient client, string filePath)
@@ -325,6 +336,7 @@ namespace BraveLix
 			m_form.Activated += new EventHandler(OnAuxiliaryFormActivated);
 			// Show the auxiliary form
 			m_form.ShowDialog();
+			m_form.Dispose();
 		}
 
 		public EnterpriseMethodCaller(string methodName, EnterpriseServiceClient client, bool bDownload)
@@ -345,6 +357,7 @@ namespace BraveLix
 			m_form.Activated += new EventHandler(OnAuxiliaryFormActivated);
 			// Show the auxiliary form
 			m_form.ShowDialog();
+			m_form.Dispose();
 		}
 
 		private void OnAuxiliaryFormShown(object sender, EventArgs e)

@@ -131,5 +131,35 @@ namespace BraveLix.Tests
                 Assert.True(mjf.IsEnabled);
             }
         }
+
+        private sealed class RequestHandler : IRequestEventsHandler
+        {
+            public int ReadyCount;
+
+            public void SetReady()
+            {
+                ReadyCount++;
+            }
+        }
+
+        [Fact]
+        public void TheServiceIsReleasedOnceTheDrawingIsSavedForItAndWhenTheSaveFails()
+        {
+            using (Plugin plugin = new Plugin(standalone: true))
+            {
+                foreach (string folder in new[] { plugin.ToolsFolder, Path.Combine(plugin.ToolsFolder, "missing") })
+                {
+                    EnterpriseServiceApplicationCaller caller = new EnterpriseServiceApplicationCaller();
+                    RequestHandler handler = new RequestHandler();
+                    caller.Init(plugin.Main);
+                    caller.RequestCurrentProjectAsync(folder, handler);
+                    Assert.Equal(0, handler.ReadyCount);
+                    plugin.Main.RunPosted();
+                    Assert.Equal(1, handler.ReadyCount);
+                }
+                Assert.True(File.Exists(Path.Combine(plugin.ToolsFolder, "a.dwg")));
+                Assert.Contains("\nDirectoryNotFoundException: ", plugin.CommandLine.ToString());
+            }
+        }
     }
 }
