@@ -201,12 +201,11 @@ namespace BraveLix
 				{
 					try
 					{
-						// Casting to DisposableWrapper uses its null comparison, which treats a
-						// wrapper with no native object as null.
-						if ((Autodesk.AutoCAD.Runtime.DisposableWrapper)m_document != (Autodesk.AutoCAD.Runtime.DisposableWrapper)null)
+						// DisposableWrapper's null comparison treats a wrapper with no native object
+						// as null.
+						if (m_document != null)
 						{
-							string file = val;
-							string filepath = file + "\\" + Path.GetFileName(m_document.Name);
+							string filepath = val + "\\" + Path.GetFileName(m_document.Name);
 
 							FilePath = filepath;
 
@@ -225,16 +224,16 @@ namespace BraveLix
 				{
 					// The folder of a preset file path is copied whole; the handler is told it is
 					// ready at once, because no save event is awaited here.
-					string FolderPath = Path.GetDirectoryName(FilePath) + "\\";
+					string folderPath = Path.GetDirectoryName(FilePath) + "\\";
 
-					if(!Directory.Exists(FolderPath))
+					if(!Directory.Exists(folderPath))
 					{
 						throw new DirectoryNotFoundException();
 					}
 
 					m_pHandler = (EntServiceAppLib.IRequestEventsHandler)pHandler;
 
-					DirectoryCopy(FolderPath, val, true);
+					DirectoryCopy(folderPath, val, true);
 
 					m_pHandler.SetReady();
 
@@ -384,7 +383,7 @@ namespace BraveLix
 		/// </summary>
 		private void OnAuxiliaryFormActivated(object sender, EventArgs e)
 		{
-			if (m_bMethodCalled == true)
+			if (m_bMethodCalled)
 			{
 				m_form.Activated -= new EventHandler(OnAuxiliaryFormActivated);
 				m_bMethodCalled = false;
