@@ -310,7 +310,7 @@ namespace BraveLix
         private bool RemoveNonapplicableCommand (PluginCommandImpl pc, String command_attribute_name, RibbonItemCollection ribbon_items)
         {
             RibbonCommandButton rcb;
-            String cache;
+            String macro;
             RibbonSplitButton rsb;
             bool processed;
 
@@ -319,8 +319,8 @@ namespace BraveLix
                 rcb = ribbon_item as RibbonCommandButton;
                 if (null != rcb)
                 {
-                    cache = rcb.Macro.Trim();
-                    if (0 != String.Compare(cache, command_attribute_name) || pc.IsApplicable(null))
+                    macro = rcb.Macro.Trim();
+                    if (0 != String.Compare(macro, command_attribute_name) || pc.IsApplicable(null))
                     {
                         continue;
                     }
@@ -412,7 +412,7 @@ namespace BraveLix
         private bool UpdateRibbonControls(PluginCommandImpl pc, String command_attribute_name, RibbonItemCollection ribbon_items)
         {
             RibbonCommandButton rcb;
-            String cache;
+            String macro;
             RibbonSplitButton rsb;
             bool processed;
 
@@ -421,8 +421,8 @@ namespace BraveLix
                 rcb = ribbon_item as RibbonCommandButton;
                 if (null != rcb)
                 {
-                    cache = rcb.Macro.Trim();
-                    if (0 != String.Compare(cache, command_attribute_name))
+                    macro = rcb.Macro.Trim();
+                    if (0 != String.Compare(macro, command_attribute_name))
                     {
                         continue;
                     }
