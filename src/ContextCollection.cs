@@ -28,10 +28,7 @@ namespace BraveLix
 
 			foreach(CommandContext context in Collection)
 			{
-				string ctx_path = context.DocumentPath;
-				string cmp_path = ctx_path.ToUpper();
-
-				if (cmp_path == upath)
+				if (context.DocumentPath.ToUpper() == upath)
 					return true;
 			}
 
@@ -68,10 +65,7 @@ namespace BraveLix
 
 			foreach (CommandContext context in Collection)
 			{
-				string ctx_path = context.DocumentPath;
-				string cmp_path = ctx_path.ToUpper();
-
-				if (cmp_path == upath)
+				if (context.DocumentPath.ToUpper() == upath)
 					return context;
 			}
 
