@@ -253,11 +253,15 @@ namespace BraveLix
 				// A failed save is reported, and the handler is still released so the service does
 				// not wait for a save that will never complete.
 				Trace.Message(ex);
-				m_pHandler.SetReady();
-				m_pHandler = null;
-				m_document.Database.BeginSave -= new DatabaseIOEventHandler(OnBeginSave);
-				m_document.Database.SaveComplete -= new DatabaseIOEventHandler(OnSaveComplete);
+				ReleaseHandler();
 			}
+		}
+		private void ReleaseHandler()
+		{
+			m_pHandler.SetReady();
+			m_pHandler = null;
+			m_document.Database.BeginSave -= new DatabaseIOEventHandler(OnBeginSave);
+			m_document.Database.SaveComplete -= new DatabaseIOEventHandler(OnSaveComplete);
 		}
 		private void OnSaveComplete(object sender, DatabaseIOEventArgs e)
 		{
@@ -267,11 +271,8 @@ namespace BraveLix
 				// then reset and the save events unhooked so a later save does not signal again.
 				if (e.FileName == FilePath && m_pHandler != null)
 				{
-					m_pHandler.SetReady();
-					m_pHandler = null;
+					ReleaseHandler();
 					FilePath = String.Empty;
-					m_document.Database.BeginSave -= new DatabaseIOEventHandler(OnBeginSave);
-					m_document.Database.SaveComplete -= new DatabaseIOEventHandler(OnSaveComplete);
 				}
 			}
 			catch (Exception)
